@@ -35,9 +35,9 @@ namespace KAcJefepBD.Tests
             return k;
         }
 
-        public KAcJefep Ingresar()
+        public static KAcJefep Ingresar(int puerto)
         {
-            KAcJefep k = Conectar(Puerto);
+            KAcJefep k = Conectar(puerto);
             object o;
             string error;
             Assert.Equal(0, k.ProgramLogin(new object[] { "usuario", "clave" }, out o, out error));
