@@ -1,4 +1,3 @@
-using System;
 using System.ServiceModel;
 
 namespace KactusDiscovery
@@ -7,12 +6,10 @@ namespace KactusDiscovery
     // valueA es el servidor y su puerto (localhost:8523), valueB el nombre del servicio (KAcJefepWCF).
     public class ServiceWrapper<T>
     {
-        private ChannelFactory<T> factory;
-
         public ServiceWrapper(string valueA, string valueB)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            this.factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
             this.Channel = factory.CreateChannel();
         }
 
