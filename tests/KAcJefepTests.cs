@@ -158,6 +158,11 @@ namespace KAcJefepBD.Tests
             host.Abort();
             ex = Assert.Throws<COMException>(() => k.Generic(new object[] { "a" }, out o));
             Assert.Contains("El tiempo de inactividad ha sido superado", ex.Message);
+            host = Servidor.Abrir(puerto);
+            k = ServidorFixture.Ingresar(puerto);
+            host.Abort();
+            string error;
+            Assert.Equal(1, k.ProgramLogin(new object[] { "usuario", "clave" }, out o, out error));
 
             k = ServidorFixture.Ingresar(servidor.Puerto);
             k.Dispose();

@@ -274,13 +274,13 @@ namespace KAcJefepBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
