@@ -16,8 +16,8 @@ namespace KAcJefepBD
 
         private object g_data_in = null, g_data_out = null;
 
-        private string g_valueA;
-        private string g_valueB;
+        private string g_Servidor;
+        private string g_Servicio;
 
         private string g_Txterror;
 
@@ -28,18 +28,18 @@ namespace KAcJefepBD
 
         private void InicializaServer()
         {
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_Servidor, this.g_Servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            this.com = new ServiceWrapper<ServiceReference.IKAcJefepWCF>(valueA, valueB).Channel;
+            this.g_Servidor = pStServidor;
+            this.g_Servicio = pStServicio;
+            this.com = new ServiceWrapper<ServiceReference.IKAcJefepWCF>(pStServidor, pStServicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
