@@ -405,8 +405,7 @@ namespace KAcJefepBD
             try
             {
                 object[] g_ParamsIN = (object[])pDataIN;
-                int r = com.GenerarRMT(g_ParamsIN);
-                return r;
+                return com.GenerarRMT(g_ParamsIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
